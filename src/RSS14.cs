@@ -147,7 +147,7 @@ namespace Barcodes.RSS
 			if(CurrentFormat == FORMAT_STACKED)
 				renderRSS(g, map, sep, true, false, 2);
 			else
-				renderRSS(g, map, sep, true, false, 3);
+				renderRSS(g, map, sep, true, false, 2);
 		}
 		
 		
@@ -520,6 +520,8 @@ namespace Barcodes.RSS
 			cbin.sk(qh);
 			cbin.MaxWidth = columns;
 			linkage = cbin.tw();
+			// data the component cannot take: no symbol
+			if(linkage == null) return;
 
 			// Places the composite over the linear symbol, shifting the linear part right by the
 			// width difference plus one.

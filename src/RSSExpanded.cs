@@ -35,7 +35,7 @@ namespace Barcodes.RSS
 		public RSSExpanded()
 		{
             barType = BarCode.RSSEXPANDED;
-            CurrentFormat = RSS14.FORMAT_EXPANDED;
+            CurrentFormat = FORMAT_EXPANDED;
 		}
 
         /// <summary>
@@ -101,10 +101,15 @@ namespace Barcodes.RSS
             m rssLink = new m();
             int isKanji = 1;
 
+            // Clamps to 1..10 and stores the clamped value back, so that the encoder and
+            // paintStackedBarcode use the same row width.
+            if (rowPairs < 1) rowPairs = 1;
+            if (rowPairs > 10) rowPairs = 10;
+
             // Default value passed to the helper. The stacked format replaces it with the number
             // of characters per row, so 2 pairs gives 4.
             rssLink.yv = 22;
-            if (RSS14.FORMAT_EXPANDED_STACKED == CurrentFormat)
+            if (FORMAT_EXPANDED_STACKED == CurrentFormat)
                 rssLink.yv = rowPairs * 2;
 
             retcheck = rssLink.zb(String);
@@ -220,11 +225,6 @@ namespace Barcodes.RSS
         /// </summary>
         protected void paintStackedBarcode(Graphics g, int[] linPattern, int segmentPairs)
         {
-            // Clamps to 1..10 here and stores the clamped value back, although the encoder has
-            // already used the unclamped value.
-            if (rowPairs < 1) rowPairs = 1;
-            if (rowPairs > 10) rowPairs = 10;
-
             bool isForward = true;
             int elementArray = 0;
             int x = 0;
@@ -269,7 +269,9 @@ namespace Barcodes.RSS
 
                 x = 0;
 
-                isForward = true;
+                // With an odd number of pairs a row ends with a bar, so the colours go on from
+                // the row above: even-numbered rows start with a bar.
+                isForward = !isOdd(rowPairs) || isOdd(isRow);
                 // A reversed last row that is partial with an odd gap is drawn forward, and gets
                 // one extra leading module in place of the reversal.
                 if ((negative[row]) && (segs + rowPairs > segmentPairs) && (isOdd(segmentPairs - (segs + rowPairs))))
@@ -321,14 +323,17 @@ namespace Barcodes.RSS
 
             // Reverses finished rows together with the separator line above and below and the
             // finder marks. Only even-indexed rows are ever flagged, so for row 0 the k - 1 access
-            // is never reached.
+            // is never reached. Only the modules the data line uses are reversed, so a short last
+            // row stays at the left edge.
             for (k = 0; k <= row; k += 4)
                 if (negative[k])
                 {
-                    reverseArray(aluMap[k]);
-                    reverseArray(aluMap[k - 1]);
-                    reverseArray(aluMap[k + 1]);
-                    reverseArray(slMap[k]);
+                    int used = System.Array.IndexOf(aluMap[k], BarCode.qf);
+                    if (used < 0) used = aSize;
+                    reverseArray(aluMap[k], used);
+                    reverseArray(aluMap[k - 1], used);
+                    reverseArray(aluMap[k + 1], used);
+                    reverseArray(slMap[k], used);
                 }
 
             int[] separator = new int[aluMap[0].GetLength(0)];
@@ -338,7 +343,7 @@ namespace Barcodes.RSS
             renderRSS(g, aluMap, separator, true, true, 4);
         }
 
-        protected void reverseArray(int[] a)
+        protected void reverseArray(int[] a, int used)
         {
             int[] orig = new int[a.GetLength(0)];
             int i;
@@ -346,8 +351,8 @@ namespace Barcodes.RSS
             for (i = 0; i < a.GetLength(0); i++)
                 orig[i] = a[i];
 
-            for (i = 0; i < a.GetLength(0); i++)
-                a[i] = orig[a.GetLength(0) - (i + 1)];
+            for (i = 0; i < used; i++)
+                a[i] = orig[used - (i + 1)];
         }
 
         /// <summary>
@@ -393,8 +398,8 @@ namespace Barcodes.RSS
             }
 
 
-            linIndex += BarCode.rr(aluMap, linIndex, 0, 1, false);
-            linIndex += BarCode.rr(aluMap, linIndex, 0, 1, true);
+            linIndex += BarCode.rr(aluMap, linIndex, 0, 1, !showBackwards);
+            linIndex += BarCode.rr(aluMap, linIndex, 0, 1, showBackwards);
 
             int[] separator = new int[aluMap[0].GetLength(0)];
             buildSeparator(aluMap[0], slMap[0], separator);
@@ -413,8 +418,8 @@ namespace Barcodes.RSS
 
             if (barType != BarCode.RSSEXPANDED) return;
 
-            if (CurrentFormat != RSS14.FORMAT_EXPANDED && CurrentFormat != RSS14.FORMAT_EXPANDED_STACKED)
-                CurrentFormat = RSS14.FORMAT_EXPANDED;
+            if (CurrentFormat != FORMAT_EXPANDED && CurrentFormat != FORMAT_EXPANDED_STACKED)
+                CurrentFormat = FORMAT_EXPANDED;
 
             if (qh.Length > 0)
                 linkFlag = true;
@@ -463,7 +468,7 @@ namespace Barcodes.RSS
                     m[lastIndex++] = bmap[i / 2][index];
             }
 
-            if (RSS14.FORMAT_EXPANDED_STACKED != CurrentFormat)
+            if (FORMAT_EXPANDED_STACKED != CurrentFormat)
                 paintNonStackedBarcode(g, m, len);
 
             else
