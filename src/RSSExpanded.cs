@@ -142,7 +142,7 @@ namespace Barcodes.RSS
             if ((bytes[0] & 96) == 0)
                 bytes[0] |= (byte)((((llength + 1) & 1) << 4) + ((llength > 13) ? 8 : 0));
 
-            if ((bytes[0] & 113) == 48)
+            if ((bytes[0] & 120) == 48)
                 bytes[0] |= (byte)((((llength + 1) & 1) << 1) + ((llength > 13) ? 1 : 0));
 
             // Selects the MODULATO row. For llength 6, patchIndex = 2 and the loop runs (6 + 2) /

@@ -23,7 +23,7 @@ namespace Barcodes.RSS {
         private string outFile = "";	// Output file path
         private string directory = "";	// Directory to store the image
         private string dirHTML = "";	// Directory as seen by the browser
-        private Random random = new Random(); //random instance for random image name
+        private Random random = new Random(Guid.NewGuid().GetHashCode()); //random instance for random image name, seeded apart from the clock
         private int retainMinutes = 30;    // Number of minutes to keep the images on disk
 
 
