@@ -91,13 +91,13 @@ namespace Barcodes.RSS
 			int[] separator = null;
 			
 			if(CurrentFormat == FORMAT_STACKED){
-				map = BarCode.apq(50, 3, 0);
+				map = BarCode.apq(50, 3, qb);
 				separator = new int[3];
 				separator[0] = 5 * rb;
 				separator[1] = 1 * rb;
 				separator[2] = 7 * rb;
 			}else{
-				map = BarCode.apq(50, 5, 0);
+				map = BarCode.apq(50, 5, qb);
 				separator = new int[5];
 				separator[0] = qv;
 				separator[1] = 1 * rb;
@@ -144,10 +144,7 @@ namespace Barcodes.RSS
 			
 			int[] sep = new int[map[0].GetLength(0)];
 			buildStackedSeparator(map[0], sep);
-			if(CurrentFormat == FORMAT_STACKED)
-				renderRSS(g, map, sep, true, false, 2);
-			else
-				renderRSS(g, map, sep, true, false, 2);
+			renderRSS(g, map, sep, true, false, 2);
 		}
 		
 		
@@ -182,7 +179,7 @@ namespace Barcodes.RSS
 		 }
 		
 	/// <summary>
-	///The airway to painting a barcode
+	///The entry point for painting a barcode
 	/// </summary>
 	protected override void paintBarcode(Graphics g){
 		base.paintBarcode(g);
@@ -231,11 +228,10 @@ namespace Barcodes.RSS
 		// create Big Number from dataStr
 		BigNumber tmp = new BigNumber(dataStr, 10);
 
-		bool th=linkFlag;
 		int checksum=0;
 		
 		//if linkflag, then add a 14 digit number
-		if(th)
+		if(linkFlag)
 			tmp = tmp.se(new BigNumber("10000000000000", 10));
 
 		if(debug) Console.WriteLine("Data is "+tmp.ToString(10));
@@ -247,13 +243,12 @@ namespace Barcodes.RSS
 		pattern[30]  = 1;
 		
 		// left hand 
-		long N = (long)Math.Floor((double)(tmp.aqf(new BigNumber("4537077", 10)).apv()));
-		// R is never used below. The right half is recomputed as P from the same modulus further
-		// down, and N is the quotient that feeds the left half.
-		long R = tmp.mod(new BigNumber("4537077", 10)).apv();
+		// N is the quotient that feeds the left half; the right half is P, the remainder of the
+		// same division, further down.
+		long N = tmp.aqf(new BigNumber("4537077", 10)).apv();
 
 		// weighted value
-		long r = (long)Math.Floor((double)(N / 1597));
+		long r = N / 1597;
 		long q = N % 1597;
 		
 	
@@ -266,8 +261,8 @@ namespace Barcodes.RSS
 		int b = outerGroups[leftGroup][1];
 		// The value inside the group splits into an odd-element value (j, the quotient) and an
 		// even-element value (k, the remainder), using that group's divisor column.
-		long j = (long)Math.Floor((double)((r - outerGroups[leftGroup][groupOffsetColumn]) / outerGroups[leftGroup][outerDivisorColumn]));
-		long k = (long)(r - outerGroups[leftGroup][groupOffsetColumn]) % outerGroups[leftGroup][outerDivisorColumn];
+		long j = (r - outerGroups[leftGroup][groupOffsetColumn]) / outerGroups[leftGroup][outerDivisorColumn];
+		long k = (r - outerGroups[leftGroup][groupOffsetColumn]) % outerGroups[leftGroup][outerDivisorColumn];
 		
 		if(debug) Console.WriteLine("Value 1 is  "+j);
 
@@ -303,7 +298,7 @@ namespace Barcodes.RSS
 		// calc modulo values
 		a = innerGroups[leftGroup][0];
 		b = innerGroups[leftGroup][1];
-		j = (long)Math.Floor((double)((q - innerGroups[leftGroup][groupOffsetColumn]) / innerGroups[leftGroup][innerDivisorColumn]));
+		j = (q - innerGroups[leftGroup][groupOffsetColumn]) / innerGroups[leftGroup][innerDivisorColumn];
 		k = (q - innerGroups[leftGroup][groupOffsetColumn]) % innerGroups[leftGroup][innerDivisorColumn];
 
 		// produce a wide width on odd groups
@@ -337,7 +332,7 @@ namespace Barcodes.RSS
 		long P = tmp.mod(new BigNumber("4537077", 10)).apv();
 
 		// weighted value
-		long p = (long)Math.Floor((double)(P / 1597));
+		long p = P / 1597;
 		long o = P % 1597;
 	
 		// find odd or even p value
@@ -347,7 +342,7 @@ namespace Barcodes.RSS
 		// get vars for iteration
 		a = outerGroups[rightGroup][0];
 		b = outerGroups[rightGroup][1];
-		j = (long)Math.Floor((double)((p - outerGroups[rightGroup][groupOffsetColumn]) / outerGroups[rightGroup][outerDivisorColumn]));
+		j = (p - outerGroups[rightGroup][groupOffsetColumn]) / outerGroups[rightGroup][outerDivisorColumn];
 		k = (p - outerGroups[rightGroup][groupOffsetColumn]) % outerGroups[rightGroup][outerDivisorColumn];
 		
 		if(debug) Console.WriteLine("Value 5 is  " + j);
@@ -384,7 +379,7 @@ namespace Barcodes.RSS
 		// calc modulo values
 		a = innerGroups[rightGroup][0];
 		b = innerGroups[rightGroup][1];
-		j = (long)Math.Floor((double)((o - innerGroups[rightGroup][groupOffsetColumn]) / innerGroups[rightGroup][innerDivisorColumn]));
+		j = (o - innerGroups[rightGroup][groupOffsetColumn]) / innerGroups[rightGroup][innerDivisorColumn];
 		
 		k = (o - innerGroups[rightGroup][groupOffsetColumn]) % innerGroups[rightGroup][innerDivisorColumn];
 
@@ -586,12 +581,12 @@ namespace Barcodes.RSS
 		} // end of expanded stacker rss
                         
 		if(!isExpanded){
-			String xyz = qg;
+			String gtin = qg;
 			// The GTIN is left-padded to 13 digits and shown as (01) plus the digits plus a
 			// computed check digit, unless qi supplies the text.
-			while(xyz.Length < 13)
-				xyz = "0" + xyz;
-			String display = "(01)" + xyz + UPCEANCheck(xyz);
+			while(gtin.Length < 13)
+				gtin = "0" + gtin;
+			String display = "(01)" + gtin + UPCEANCheck(gtin);
 			if(qi != null) 
 				display = qi;
 			paintText(g, display, currentX, y);
@@ -617,7 +612,7 @@ namespace Barcodes.RSS
 		for(int i=1; i < w; i++){
 			if(map[0][col] == map[2][col]){
 				
-				if(map[0][col] == 1){
+				if(map[0][col] == qc){
 					col += BarCode.rr(map, col, p, 1, false);
 					isBLACK = false;
 				}else{
@@ -713,13 +708,13 @@ namespace Barcodes.RSS
 				
 		for(int i=4; i < w-4; i++){
 			if((i>=18) && (i<=30)){
-				if(map[0][i]==1){
+				if(map[0][i] == qc){
 					BarCode.rr(map, i, p, 1, false);
 				} else {
-					BarCode.rr(map, i, p, 1, map[1][i-1]==0);
+					BarCode.rr(map, i, p, 1, map[1][i-1] == qb);
 				}
 			} else {
-				if(map[0][i]==0){
+				if(map[0][i] == qb){
 					BarCode.rr(map, i, p, 1, true);
 				} else {
 					BarCode.rr(map, i, p, 1, false);
@@ -744,13 +739,13 @@ namespace Barcodes.RSS
 				if((rightChecksum == 3) && (i == 28))
 					BarCode.rr(map, i+1, p, 1, true);
 				else if ((rightChecksum == 3) && (i == 29)) { }
-				else if(map[4][i]==1){
+				else if(map[4][i] == qc){
 					BarCode.rr(map, i, p, 1, false);
 				} else {
-					BarCode.rr(map, i, p, 1, map[3][i-1]==0);
+					BarCode.rr(map, i, p, 1, map[3][i-1] == qb);
 				}
 			} else {
-				if(map[4][i]==0){
+				if(map[4][i] == qb){
 					BarCode.rr(map, i, p, 1, true);
 				} else {
 					BarCode.rr(map, i, p, 1, false);

@@ -50,7 +50,7 @@ namespace Barcodes.RSS
 		}
 
 	/// <summary>
-	///The airway to painting a barcode
+	///The entry point for painting a barcode
 	/// </summary>
 	protected override void paintBarcode(Graphics g){
 		base.paintBarcode(g);
