@@ -20,16 +20,16 @@ namespace Barcodes.RSS
         /// </summary>
         private static  int[] RSS_EXP_OFFSET;
         /// <summary>
-        /// One row per patchIndex; each entry is a finder number, negative when the finder is drawn
+        /// One row per sequenceIndex; each entry is a finder number, negative when the finder is drawn
         /// reversed. Row r has room for r + 2 entries before padding zeros, and a zero would index
-        /// PATCH at -1.
+        /// FINDER_WIDTHS at -1.
         /// </summary>
-        private static  int[][] MODULATO;
+        private static  int[][] FINDER_SEQUENCE;
         /// <summary>
         /// Three finder widths per finder number. Forward finders write them to slots 8, 9, 10 and
         /// reversed ones to 12, 11, 10, with 1s filling the other two slots.
         /// </summary>
-        private static  int[][] PATCH;
+        private static  int[][] FINDER_WIDTHS;
 
 
 		public RSSExpanded()
@@ -64,12 +64,12 @@ namespace Barcodes.RSS
             16,  109,  70,  134,  148,  6,  120,  79,  103,  161,  55,  45,
             };
 
-            PATCH = new int[][] {
+            FINDER_WIDTHS = new int[][] {
                 new int[] {1, 8, 4}, new int[] {3, 6, 4}, new int[] {3, 4, 6}, 
                 new int[] {3, 2, 8}, new int[] {2, 6, 5}, new int[] {2, 2, 9}
             };
 
-            MODULATO = new int[][] {
+            FINDER_SEQUENCE = new int[][] {
                  new int[] { 1, -1,  0, 0,  0, 0,  0, 0,  0, 0,  0 },
                  new int[] { 1, -2,  2, 0,  0, 0,  0, 0,  0, 0,  0 },
                  new int[] { 1, -3,  2, -4, 0,  0,  0, 0,  0, 0,  0 },
@@ -89,7 +89,7 @@ namespace Barcodes.RSS
         /// one, or 0 when the text fails validation or encoding. bars must have room for (llength +
         /// 2) / 2 rows.
         /// </summary>
-        protected int Rss14Encode(string String, int[][] bars, bool ccFlag)
+        protected int Rss14Encode(string data, int[][] bars, bool ccFlag)
         {
             int retcheck;
             int parity;
@@ -98,8 +98,8 @@ namespace Barcodes.RSS
             int od;
             int compositePrefix = 0;
             byte[] bytes = new byte[EXPOWIDTH * 3];
-            m rssLink = new m();
-            int isKanji = 1;
+            m encoder = new m();
+            int symbolFlag = 1;
 
             // Clamps to 1..10 and stores the clamped value back, so that the encoder and
             // paintStackedBarcode use the same row width.
@@ -108,14 +108,14 @@ namespace Barcodes.RSS
 
             // Default value passed to the helper. The stacked format replaces it with the number
             // of characters per row, so 2 pairs gives 4.
-            rssLink.yv = 22;
+            encoder.yv = 22;
             if (FORMAT_EXPANDED_STACKED == CurrentFormat)
-                rssLink.yv = rowPairs * 2;
+                encoder.yv = rowPairs * 2;
 
-            retcheck = rssLink.zb(String);
-            // Any '^' found after index 0 rejects the input. findAlphaIn returns 0 both when there
+            retcheck = encoder.zb(data);
+            // Any '^' found after index 0 rejects the input. findCaret returns 0 both when there
             // is no '^' and when the text starts with one, so a leading '^' is not caught here.
-            if (retcheck != 0 || (retcheck = findAlphaIn(String)) != 0)
+            if (retcheck != 0 || (retcheck = findCaret(data)) != 0)
             {
                 return 0;
             }
@@ -123,14 +123,14 @@ namespace Barcodes.RSS
             {
                 int ccData = 0;
                 if (ccFlag) ccData = 1;
-                rssLink.zb(bytes, 0, 1, ccData, isKanji);
+                encoder.zb(bytes, 0, 1, ccData, symbolFlag);
             }
 
             int llength;
             // Packs the data into bytes and returns the character count. A negative result stops
-            // encoding. Later steps use this count both for the patch row and to decide the
+            // encoding. Later steps use this count both for the finder sequence and to decide the
             // right-half presence for each pair.
-            if ((llength = rssLink.zb(String, bytes, isKanji)) < 0)
+            if ((llength = encoder.zb(data, bytes, symbolFlag)) < 0)
                 return 0;
 
             // Each of these three steps ORs in the same two facts at a position picked by the
@@ -145,17 +145,17 @@ namespace Barcodes.RSS
             if ((bytes[0] & 120) == 48)
                 bytes[0] |= (byte)((((llength + 1) & 1) << 1) + ((llength > 13) ? 1 : 0));
 
-            // Selects the MODULATO row. For llength 6, patchIndex = 2 and the loop runs (6 + 2) /
+            // Selects the FINDER_SEQUENCE row. For llength 6, sequenceIndex = 2 and the loop runs (6 + 2) /
             // 2 = 4 times.
-            int patchIndex = (llength - 2) / 2;
+            int sequenceIndex = (llength - 2) / 2;
             index = 0;
             while (index < (llength + 2) / 2)
             {
-                int modulo = MODULATO[patchIndex][index];
+                int finder = FINDER_SEQUENCE[sequenceIndex][index];
                 // Turns a finder number into its position: positive n becomes 2n and negative n
                 // becomes 2|n| + 1. For example, -3 gives 7, which selects the weights at offsets
                 // 10 and 11.
-                od = (modulo >= 0) ? modulo * 2 : (-modulo) * 2 + 1;
+                od = (finder >= 0) ? finder * 2 : (-finder) * 2 + 1;
 
                 // The left half of pair 0 is filled after the loop, because it carries the check
                 // value. Every other pair encodes word index * 2 - 1 here.
@@ -168,19 +168,19 @@ namespace Barcodes.RSS
                     compositePrefix = createPattern(bars[index], 0, parity, compositePrefix, totalWeight, true);
                 }
 
-                if (modulo < 0)
+                if (finder < 0)
                 {
-                    bars[index][12] = PATCH[-modulo - 1][0];
-                    bars[index][11] = PATCH[-modulo - 1][1];
-                    bars[index][10] = PATCH[-modulo - 1][2];
+                    bars[index][12] = FINDER_WIDTHS[-finder - 1][0];
+                    bars[index][11] = FINDER_WIDTHS[-finder - 1][1];
+                    bars[index][10] = FINDER_WIDTHS[-finder - 1][2];
                     bars[index][9] = 1;
                     bars[index][8] = 1;
                 }
                 else
                 {
-                    bars[index][8] = PATCH[modulo - 1][0];
-                    bars[index][9] = PATCH[modulo - 1][1];
-                    bars[index][10] = PATCH[modulo - 1][2];
+                    bars[index][8] = FINDER_WIDTHS[finder - 1][0];
+                    bars[index][9] = FINDER_WIDTHS[finder - 1][1];
+                    bars[index][10] = FINDER_WIDTHS[finder - 1][2];
                     bars[index][11] = 1;
                     bars[index][12] = 1;
                 }
@@ -434,14 +434,14 @@ namespace Barcodes.RSS
             if (qv < rb * 34)
                 qv = rb * 34;
 
-            int[][] bmap = BarCode.rr(EXPOWIDTH, EXPEHEIGHT);
-            int[] m = new int[EXPOWIDTH * EXPEHEIGHT + 4];
+            int[][] pairs = BarCode.rr(EXPOWIDTH, EXPEHEIGHT);
+            int[] widths = new int[EXPOWIDTH * EXPEHEIGHT + 4];
 
             int[] separator = new int[EXPOWIDTH * EXPOLEFT + 2];
 
             // cs is the character count plus one, or 0 on failure. With cs 0 nothing is copied,
             // and an empty symbol is painted.
-            cs = Rss14Encode(qg, bmap, linkFlag);
+            cs = Rss14Encode(qg, pairs, linkFlag);
 
             lastIndex = 0;
             len = 0;
@@ -456,7 +456,7 @@ namespace Barcodes.RSS
                 
                 index = 0;
                 for (; index < EXPEHEIGHT; index++)
-                    m[lastIndex++] = bmap[i / 2][index];
+                    widths[lastIndex++] = pairs[i / 2][index];
             }
 
             if (1 == cs - i)
@@ -465,14 +465,14 @@ namespace Barcodes.RSS
 
                 index = 0;
                 for (; index < 13; index++)
-                    m[lastIndex++] = bmap[i / 2][index];
+                    widths[lastIndex++] = pairs[i / 2][index];
             }
 
             if (FORMAT_EXPANDED_STACKED != CurrentFormat)
-                paintNonStackedBarcode(g, m, len);
+                paintNonStackedBarcode(g, widths, len);
 
             else
-                paintStackedBarcode(g, m, len);
+                paintStackedBarcode(g, widths, len);
 
         }
 
@@ -488,12 +488,12 @@ namespace Barcodes.RSS
         }
 
         /// <summary>
-        /// Converts value b into 8 widths, written at offset wp either in order (i true) or
+        /// Converts value into 8 widths, written at offset either in order (forward true) or
         /// reversed. It adds each width times a weight that runs through powers of 9 mod 211
-        /// starting at g for one group and at 3g for the other, and returns the running check sum
-        /// c.
+        /// starting at weight for one group and at 3 * weight for the other, and returns the
+        /// running checkSum.
         /// </summary>
-        private int createPattern(int[] bars, int wp, int b, int c, int g, bool i)
+        private int createPattern(int[] bars, int offset, int value, int checkSum, int weight, bool forward)
         {
             int z;
             int k1, k2, k3, k4;
@@ -509,23 +509,23 @@ namespace Barcodes.RSS
                     new int[] {   4,   1, 13,   8, 204,   3988,  4191 }
             };
 
-            int index = c;
-            int d = g;
+            int sum = checkSum;
+            int oddWeight = weight;
 
-            // For example, g = 100 gives vp = 300 % 211 = 89.
-            int vp = (g * 3) % EXPSYMBOLS;
+            // For example, weight = 100 gives evenWeight = 300 % 211 = 89.
+            int evenWeight = (weight * 3) % EXPSYMBOLS;
 
             int j = 0;
-            // Finds the group whose value range contains b. Values above 4191 are clamped into the
+            // Finds the group whose value range contains value. Values above 4191 are clamped into the
             // last group.
-            for (; b > COMBIN_SUM[j][6] && j < 4; j++)
+            for (; value > COMBIN_SUM[j][6] && j < 4; j++)
             {
                 // DO Nothing
             }
-            // Integer division happens before Floor. val1 is the odd-element index and val2 the
-            // even-element index within the group, with the group's first value subtracted first.
-            val1 = (long)System.Math.Floor((double)((b - COMBIN_SUM[j][5]) / COMBIN_SUM[j][4]));
-            val2 = (long)System.Math.Floor((double)((b - COMBIN_SUM[j][5]) % COMBIN_SUM[j][4]));
+            // val1 is the odd-element index and val2 the even-element index within the group, with
+            // the group's first value subtracted first.
+            val1 = (value - COMBIN_SUM[j][5]) / COMBIN_SUM[j][4];
+            val2 = (value - COMBIN_SUM[j][5]) % COMBIN_SUM[j][4];
 
             k1 = COMBIN_SUM[j][0];
             k2 = COMBIN_SUM[j][1];
@@ -533,12 +533,12 @@ namespace Barcodes.RSS
 
             for (a = 0; a < 4; a++)
             {
-                if (i) bars[a * 2 + wp] = vals[a];
-                else bars[7 - (a * 2) + wp] = vals[a];
+                if (forward) bars[a * 2 + offset] = vals[a];
+                else bars[7 - (a * 2) + offset] = vals[a];
 
-                index += d * vals[a];
-                index %= EXPSYMBOLS;
-                d = (d * 9) % EXPSYMBOLS;
+                sum += oddWeight * vals[a];
+                sum %= EXPSYMBOLS;
+                oddWeight = (oddWeight * 9) % EXPSYMBOLS;
             }
 
             k3 = COMBIN_SUM[j][2];
@@ -547,47 +547,47 @@ namespace Barcodes.RSS
 
             for (z = 0; z < 4; z++)
             {
-                if (i) bars[1 + z * 2 + wp] = vals[z];
-                else bars[6 - (z * 2) + wp] = vals[z];
+                if (forward) bars[1 + z * 2 + offset] = vals[z];
+                else bars[6 - (z * 2) + offset] = vals[z];
 
-                index += vp * vals[z];
-                index %= EXPSYMBOLS;
-                vp = (vp * 9) % EXPSYMBOLS;
+                sum += evenWeight * vals[z];
+                sum %= EXPSYMBOLS;
+                evenWeight = (evenWeight * 9) % EXPSYMBOLS;
             }
 
-            return index;
+            return sum;
         }
 
         /// <summary>
-        /// Reads the 12-bit word number b. Three bytes hold two words: an even b takes the first 12
-        /// bits and an odd b the last 12. For example, b = 3 uses bytes 4 and 5.
+        /// Reads the 12-bit word number word. Three bytes hold two words: an even word takes the
+        /// first 12 bits and an odd word the last 12. For example, word 3 uses bytes 4 and 5.
         /// </summary>
-        private int getIthRSSword(byte[] a, int b)
+        private int getIthRSSword(byte[] bytes, int word)
         {
-            int c;
-            int g = (b * 3)/2;
+            int value;
+            int start = (word * 3)/2;
 
-            if ((b & 1) != 0)
+            if ((word & 1) != 0)
             {
-                c = (this.byteToInt(a[g]) & 0x0f); 
-                c = (c << 8) + this.byteToInt(a[g + 1]);
+                value = (byteToInt(bytes[start]) & 0x0f); 
+                value = (value << 8) + byteToInt(bytes[start + 1]);
             }
 
             else
             {
-                c = this.byteToInt(a[g]);
-                c = (c << 4) + (this.byteToInt(a[g + 1]) >> 4);
+                value = byteToInt(bytes[start]);
+                value = (value << 4) + (byteToInt(bytes[start + 1]) >> 4);
             }
 
-            return c;
+            return value;
         }
 
-        private int findAlphaIn(string String)
+        private int findCaret(string data)
         {
             int i;
 
-            for (i = 0; i < String.Length; i++)
-                if (String[i] == '^')
+            for (i = 0; i < data.Length; i++)
+                if (data[i] == '^')
                     return i;
 
             return 0;
@@ -596,22 +596,21 @@ namespace Barcodes.RSS
         /// <summary>
         /// Maps x to its position from the right edge when drawing is mirrored.
         /// </summary>
-        private int mirrorPosition(int x, bool a, int b) 
+        private int mirrorPosition(int x, bool mirrored, int width) 
         {
-            if (a)
-                return b - (x + 1);
+            if (mirrored)
+                return width - (x + 1);
             return x;
         }
 
         /// <summary>
-        /// Builds the three lines between data rows b and b + 4. Lines b + 1 and b + 3 are inverse
-        /// copies of the neighbouring data line, with finder spots set to alternate. Line b + 2
+        /// Builds the three lines between data rows row and row + 4. Lines row + 1 and row + 3 are inverse
+        /// copies of the neighbouring data line, with finder spots set to alternate. Line row + 2
         /// alternates throughout. Each scan stops once the data four modules ahead is unused.
         /// </summary>
-        private void buildRowSeparators(int[][] map, int[][] a, int b)  
+        private void buildRowSeparators(int[][] map, int[][] finderMap, int row)  
         {
-            int shtf;
-            int y00 = b + 1;
+            int y = row + 1;
             int w;
             int x;
             bool isForward = false;
@@ -620,54 +619,54 @@ namespace Barcodes.RSS
 
             for (int x1 = 4; x1 < w - 4; x1++)
             {
-                if (map[b][x1 + 4] == BarCode.qf)
+                if (map[row][x1 + 4] == BarCode.qf)
                 {
                     break;
                 }
 
-                if (a[b][x1] != BarCode.qf)
+                if (finderMap[row][x1] != BarCode.qf)
                 {
-                    if (a[b][x1] == BarCode.qc)
-                        BarCode.rr(map, x1, y00, 1, false);
+                    if (finderMap[row][x1] == BarCode.qc)
+                        BarCode.rr(map, x1, y, 1, false);
                     else
-                        BarCode.rr(map, x1, y00, 1, map[y00][x1 - 1] == 0);
+                        BarCode.rr(map, x1, y, 1, map[y][x1 - 1] == BarCode.qb);
                 }
                 else
                 {
-                    if (map[b][x1] == BarCode.qb)
-                        BarCode.rr(map, x1, y00, 1, true);
+                    if (map[row][x1] == BarCode.qb)
+                        BarCode.rr(map, x1, y, 1, true);
                     else
-                        BarCode.rr(map, x1, y00, 1, false);
+                        BarCode.rr(map, x1, y, 1, false);
                 }
             }
 
-            y00 = b + 2;
+            y = row + 2;
             isForward = false;
             for (x = 4; x < w - 4; x++)
             {
-                BarCode.rr(map, x, y00, 1, isForward);
+                BarCode.rr(map, x, y, 1, isForward);
                 isForward = !isForward;
             }
 
-            y00 = b + 3;
-            for (shtf = 4; shtf < w - 4; shtf++)
+            y = row + 3;
+            for (x = 4; x < w - 4; x++)
             	{
-                if (map[b + 4][shtf + 4] == BarCode.qf)
+                if (map[row + 4][x + 4] == BarCode.qf)
                     return;
 
-                if (a[b + 4][shtf] != BarCode.qf)
+                if (finderMap[row + 4][x] != BarCode.qf)
                 {
-                    if (a[b + 4][shtf] == BarCode.qc)
-                        BarCode.rr(map, shtf, y00, 1, false);
+                    if (finderMap[row + 4][x] == BarCode.qc)
+                        BarCode.rr(map, x, y, 1, false);
                     else
-                        BarCode.rr(map, shtf, y00, 1, map[y00][shtf - 1] == 0);
+                        BarCode.rr(map, x, y, 1, map[y][x - 1] == BarCode.qb);
                 }
                 else
                 {
-                    if (map[b+4][shtf] == BarCode.qb)
-                        BarCode.rr(map, shtf, y00, 1, true);
+                    if (map[row+4][x] == BarCode.qb)
+                        BarCode.rr(map, x, y, 1, true);
                     else
-                        BarCode.rr(map, shtf, y00, 1, false);
+                        BarCode.rr(map, x, y, 1, false);
                 }
             }
           
@@ -679,26 +678,26 @@ namespace Barcodes.RSS
         /// except that modules under a finder alternate, starting after a space. It stops where the
         /// data ends.
         /// </summary>
-        private void buildSeparator(int[] a, int[] b, int[] separator)
+        private void buildSeparator(int[] line, int[] finders, int[] separator)
         {
             int w, i;
-            w = a.GetLength(0);
+            w = line.GetLength(0);
 
             for (i = 4; i < w - 4; i++)
             {
-                if (a[i + 4] == BarCode.qf)
+                if (line[i + 4] == BarCode.qf)
                     return;
 
-                if (b[i] != BarCode.qf)
+                if (finders[i] != BarCode.qf)
                 {
-                    if (b[i] == BarCode.qc)
+                    if (finders[i] == BarCode.qc)
                         separator[i] = BarCode.qb;
                     else
                         separator[i] = (separator[i - 1] == BarCode.qc ? BarCode.qb : BarCode.qc);
                 }
                 else
                 {
-                    if (a[i] == BarCode.qb)
+                    if (line[i] == BarCode.qb)
                         separator[i] = BarCode.qc;
                     else
                         separator[i] = BarCode.qb;

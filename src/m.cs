@@ -37,7 +37,7 @@ namespace Barcodes.RSS
 	/// <summary>
 	///Writes value as count bits from bit position on; returns the next position.
 	/// </summary>
-		public int zb(byte[] bits, int position, int count, int value, int flag){
+		public int zb(byte[] bits, int position, int count, int value, int symbolFlag){
 			for(int i=0; i < count; i++, position++){
 				int mask = 0x80 >> (position % 8);
 				if(((value >> (count - 1 - i)) & 1) != 0)
@@ -49,23 +49,23 @@ namespace Barcodes.RSS
 		}
 
 	/// <summary>
-	///Writes the data: with flag 0 as a composite component from bit 0, returning its size in
+	///Writes the data: with symbolFlag 0 as a composite component from bit 0, returning its size in
 	///bits; else as an RSS Expanded symbol from bit 1 on, leaving the linkage flag and the
 	///variable length field as they are, returning the number of data characters. Negative when
 	///the data do not fit.
 	/// </summary>
-		public int zb(string data, byte[] bits, int flag){
+		public int zb(string data, byte[] bits, int symbolFlag){
 			string head;
 			int position;
 
-			if(flag == 0){
+			if(symbolFlag == 0){
 				// general purpose method
 				head = "0";
 				position = 0;
 			}else if(isGtin(data)){
 				// method 1: the first digit in 4 bits and 12 digits in groups of 3, the check digit
 				// dropped
-				zb(bits, 1, 1, 1, flag);
+				zb(bits, 1, 1, 1, symbolFlag);
 				head = toBits(data[2] - '0', 4);
 				for(int i=3; i < 15; i += 3)
 					head += toBits(int.Parse(data.Substring(i, 3)), 10);
@@ -73,7 +73,7 @@ namespace Barcodes.RSS
 				position = 4;
 			}else{
 				// method 00
-				zb(bits, 1, 2, 0, flag);
+				zb(bits, 1, 2, 0, symbolFlag);
 				head = "";
 				position = 5;
 			}
@@ -82,7 +82,7 @@ namespace Barcodes.RSS
 			int digit = -1;
 			string general = compact(data, ref mode, ref digit);
 			int length = position + head.Length + general.Length;
-			int size = fitSize(length, flag);
+			int size = fitSize(length, symbolFlag);
 
 			// a single digit left over
 			if(digit >= 0 && size > 0){
@@ -92,7 +92,7 @@ namespace Barcodes.RSS
 				else
 					general += toBits(11 * digit + 18, 7);
 				length = position + head.Length + general.Length;
-				size = fitSize(length, flag);
+				size = fitSize(length, symbolFlag);
 			}
 			if(size < 0) return -1;
 
@@ -101,9 +101,9 @@ namespace Barcodes.RSS
 			while(position + s.Length < size) s.Append("00100");
 
 			for(int i=0; position < size; i++)
-				position = zb(bits, position, 1, s[i] - '0', flag);
+				position = zb(bits, position, 1, s[i] - '0', symbolFlag);
 
-			if(flag == 0) return size;
+			if(symbolFlag == 0) return size;
 			return size / 12;
 		}
 
@@ -112,8 +112,8 @@ namespace Barcodes.RSS
 	///else whole data characters of 12 bits, at least 3, where no row holds one character
 	///alone. -1 when length does not fit.
 	/// </summary>
-		private int fitSize(int length, int flag){
-			if(flag == 0){
+		private int fitSize(int length, int symbolFlag){
+			if(symbolFlag == 0){
 				foreach(int size in componentSizes[yv - 2])
 					if(size >= length) return size;
 				return -1;
