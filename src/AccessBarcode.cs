@@ -13,8 +13,8 @@ string patternBars,int x,int y){char colorChar,barChar;int total=0;for(int index
 ModuleWidth*(barChar-48),colorChar=='b');x+=width;total+=width;}return total;}protected string ToRunLengthString(int value){int runLength=0;int mask=1;int currentBit=-1;string result="";{int bit;int position=0;for(;position<17;position++){if(currentBit==-1){
 // Reads 17 bits from least significant upward, prepending each finished run length, so the string
 // lists runs from the high bit; a width of 10 or more would take two characters.
-currentBit=value&mask;if(currentBit>0)currentBit=1;}bit=value&mask;if(bit>0)bit=1;if(currentBit==bit)runLength++;else{result=string.Concat((object) runLength,(object) result);currentBit=value&mask;if(currentBit>0)currentBit=1;runLength=1;}mask*=2;}}result=string.Concat((object) runLength,
-(object) result);return result;}}partial class RssEncoder:RssEncoderBase{public static int Modulus,Divisor,Stride,Shift,RowHeight,RowCount,ColumnCount,QuietZone,GuardWidth,ElementCount,SegmentCount,CheckCount,SymbolWidth,BarWidth,SpaceWidth,FirstValue,LastValue;public static int[]ValueWeights,
+currentBit=value&mask;if(currentBit>0)currentBit=1;}bit=value&mask;if(bit>0)bit=1;if(currentBit==bit)runLength++;else{result=string.Concat(runLength,result);currentBit=value&mask;if(currentBit>0)currentBit=1;runLength=1;}mask*=2;}}result=string.Concat(runLength,
+result);return result;}}partial class RssEncoder:RssEncoderBase{public static int Modulus,Divisor,Stride,Shift,RowHeight,RowCount,ColumnCount,QuietZone,GuardWidth,ElementCount,SegmentCount,CheckCount,SymbolWidth,BarWidth,SpaceWidth,FirstValue,LastValue;public static int[]ValueWeights,
 EvenWidths,OddWidths,FinderWeights,RowWeights,GroupWidths,GroupOffsets,ModuleWidths,Sequence;public int[]Widths;public int[]CodeWords=null;public int[]Values,Checks;protected int CurrentRow=-1;public long Minimum(long first,long second){if(first>second)return second;else return first;}
 /// <summary>
 /// Reed-Solomon check words over mod 929: codeWords needs at least dataCount + checkCount entries,
